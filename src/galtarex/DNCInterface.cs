@@ -4,12 +4,8 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using System.Text;
 using garnobex;
-using pritatra_utility_win;
 using synetec;
 using quadetix;
-using quadetixmap;
-using pritatra_errors;
-using pritatra_toolservice;
 using galtarex;
 
 using System.Runtime.InteropServices;
@@ -177,6 +173,11 @@ public class CDSAShapeHdr
             return strb.ToString();
         }
     }
+    public void WriteDSALog(string strLogFile, [MarshalAs(UnmanagedType.U1)]bool bAppend)
+    {
+        using (System.IO.StreamWriter output = new System.IO.StreamWriter(strLogFile, bAppend))
+            output.WriteLine(Value + Value2);
+    }
     public string Value2
     {
         set
@@ -263,6 +264,12 @@ public class CDSAVertex
         }
     } 
 	
+    public void WriteDSALog(string strLogFile, int nIndex, [MarshalAs(UnmanagedType.U1)]bool bAppend)
+    {
+        using (System.IO.StreamWriter output = new System.IO.StreamWriter(strLogFile, bAppend))
+            output.WriteLine(string.Format("{0} {1}", nIndex, Value));
+    }
+
     public string Value2D
     {
         set

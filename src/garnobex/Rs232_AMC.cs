@@ -9,6 +9,7 @@ using System.Threading;
 using System.Windows.Forms;
 using quadetix;
 using solnoro;
+using TABLEPERSONALITY;
 namespace garnobex
 {
 	public partial class Rs232_AMC : Rs232

@@ -44,6 +44,29 @@ namespace quadetix
         public double  dTravelRate;
 		public double  dVSpeed;
 
+		/// <summary>
+		/// Each part starts with its own defaults, and the user-unit values are derived from them.
+		/// A speed is dIrqConstant / (count x calibration); 8640000 is chosen so that the default
+		/// count 0x22 at the default calibration gives about 200 a minute.
+		/// </summary>
+		public MachineInfo()
+		{
+			accelfactor = new AccelFactor();
+			calibration = new Calibration();
+			origin = new Origin();
+			pause = new Pause();
+			speed = new Speed();
+			tablesize = new TableSize();
+			unitsandresolution = new UnitsAndResolution();
+			machinename = new MachineName();
+			positionsettings = new PositionSettings();
+			for (int i = 0; i < positionsettings.nMaxPosition; i++)
+				positionsettings.arrayPosition.Add(new Position());
+			travelrate = new TravelRate();
+			dIrqConstant = 8640000;
+			UpdateMachineParameters();
+		}
+
         public string Value
         {
             get
