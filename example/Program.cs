@@ -9,7 +9,8 @@ using garnobex;
 // one job per command line.
 static class Program
 {
-    const string Usage = @"usage: Example <job> [args]";
+    const string Usage = @"usage: Example <job> [args]
+  personality IN.xml OUT.xml       read a table personality and write it again";
 
     static unsafe int Main(string[] args)
     {
@@ -23,6 +24,10 @@ static class Program
         int Port(int i) => Convert.ToInt32(args[i]);
         switch (args[0])
         {
+            case "personality":
+                dnc.ReadXML(args[1]);
+                dnc.WriteXML(args[2]);
+                break;
             default:
                 Console.WriteLine(Usage);
                 return 2;

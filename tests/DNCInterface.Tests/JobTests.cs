@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using garnobex;
+using TABLEPERSONALITY;
+using Xunit;
+
+namespace DNCInterface.Tests
+{
+    /// <summary>
+    /// One test a job, started the way the host starts it, against the controller stand-in.
+    /// </summary>
+    public class JobTests
+    {
+        // A closed 2-inch square, a rapid move and a full circle of radius 1 inch (25400 = 1 inch).
+        internal const string Part = "G90 G17\nT1 S12000 F50\nG0 X0 Y0\nG1 X50800 Y0\nG1 X50800 Y50800\nG1 X0 Y50800\nG1 X0 Y0\nG0 X101600 Y25400\nG2 X101600 Y25400 I25400 J0\n";
+
+        static string NCFile(string strText)
+        {
+            string strPath = Path.Combine(Path.GetTempPath(), "DNCInterface.Tests.nc");
+            File.WriteAllText(strPath, strText);
+            return strPath;
+        }
+
+        static StringCollection Lines(string strText)
+        {
+            StringCollection arLines = new StringCollection();
+            arLines.AddRange(strText.TrimEnd('\n').Split('\n'));
+            return arLines;
+        }
+
+        static string[] Shapes(string[] arLines, string strEnd)
+        {
+            int nEnd = Array.FindIndex(arLines, l => l.StartsWith(strEnd));
+            return arLines.Take(nEnd + 1).Reverse().TakeWhile(l => l.StartsWith("shape ") || l.StartsWith(strEnd)).Reverse().ToArray();
+        }
+
+        [Fact]
+        public void PersonalityReadAndWrittenReadsBackTheSame()
+        {
+            string strCopy = Path.Combine(Path.GetTempPath(), "DNCInterface.Tests.xml");
+            AXYZDNCInterface dnc = new AXYZDNCInterface();
+            dnc.ReadXML("TABLEPERSONALITY/Personality.xml");
+            dnc.WriteXML(strCopy);
+            TablePersonality sample = new TablePersonality(), copy = new TablePersonality();
+            sample.ReadXML("TABLEPERSONALITY/Personality.xml");
+            copy.ReadXML(strCopy);
+
+            Assert.Equal(sample.PortSetting.BaudRate, copy.PortSetting.BaudRate);
+            Assert.Equal(sample.Personality.AMCPortSetting.Port, copy.Personality.AMCPortSetting.Port);
+            Assert.Equal("ROUTER1", copy.Personality.MachineName);
+            Assert.Equal(sample.Personality.MaximumSpeedFeedRate, copy.Personality.MaximumSpeedFeedRate);
+            Assert.Equal(sample.Personality.MultiTool, copy.Personality.MultiTool);
+            Assert.True(sample.Personality.arTPTools.Length >= 2);
+            Assert.Equal(sample.Personality.arTPTools, copy.Personality.arTPTools);
+            Assert.True(sample.Personality.arTPPositions.Length >= 2);
+            Assert.Equal(sample.Personality.arTPPositions, copy.Personality.arTPPositions);
+            // A missing file is only reported on the console.
+            copy.ReadXML("no-such-personality.xml");
+        }
+    }
+}
