@@ -10,7 +10,13 @@ using garnobex;
 static class Program
 {
     const string Usage = @"usage: Example <job> [args]
-  personality IN.xml OUT.xml       read a table personality and write it again";
+  personality IN.xml OUT.xml       read a table personality and write it again
+  setport N | getport              choose and remember the serial port
+  connect N                        connect and report the machine
+  params N                         read the controller's parameters
+  setparams N NAME FEED TOOLDESC   change name, feed rate and tool 1's description, write them
+  exists|delete|run NAME N         files on the controller
+  mem N                            free memory on the controller";
 
     static unsafe int Main(string[] args)
     {
@@ -27,6 +33,39 @@ static class Program
             case "personality":
                 dnc.ReadXML(args[1]);
                 dnc.WriteXML(args[2]);
+                break;
+            case "setport":
+                dnc.SetStrPortNumber(args[1]);
+                Console.WriteLine("port {0}", dnc.GetPortNumber());
+                break;
+            case "getport":
+                Console.WriteLine("port {0}", dnc.GetPortNumber());
+                break;
+            case "connect":
+                string strFeedback = dnc.StrConnectMachine(args[1]);
+                Console.WriteLine(strFeedback == null ? "(null)" : "\"" + strFeedback + "\"");
+                break;
+            case "params":
+                amc.ReadMachineParam(Port(1));
+                Console.WriteLine("name {0} OS {1} feed {2:0.00} travel {3:0.00} tool 1 \"{4}\"", amc.MachineName, amc.OSVersion, amc.dFeedRate, amc.dTravelRate, amc.GetToolDescription(0));
+                break;
+            case "setparams":
+                amc.ReadMachineParam(Port(1));
+                amc.MachineName = args[2];
+                amc.dFeedRate = Convert.ToDouble(args[3], System.Globalization.CultureInfo.InvariantCulture);
+                amc.SetToolDescription(args[4], 0);
+                amc.UpdateOSFlash(Port(1), amc.dUnits);
+                break;
+            case "exists":
+            case "delete":
+            case "run":
+            case "mem":
+                amc.OpenAMC(Port(args[0] == "mem" ? 1 : 2));
+                if (args[0] == "exists") Console.WriteLine(amc.IsFileExist(args[1]));
+                if (args[0] == "delete") amc.DeleteAMCFile(args[1]);
+                if (args[0] == "run") amc.RunAMCFile(args[1]);
+                if (args[0] == "mem") Console.WriteLine("{0} bytes free", amc.GetAMCMemAvailable());
+                amc.Close();
                 break;
             default:
                 Console.WriteLine(Usage);

@@ -28,6 +28,7 @@ namespace DNCInterface
         {
             m_TablePersonality = new TABLEPERSONALITY.TablePersonality();
             m_MDIMode = new MDIMode();
+            m_strAppTitle = typeof(AXYZDNCInterface).Assembly.GetName().Name;
         }
         public void ReadXML(string strFilename)
         {

@@ -10,6 +10,12 @@ namespace galtarex
 	{
 		public short nsMaxDim;
 		public ArrayList arShapes = new ArrayList();
+		private synetec.CNC m_CNC;
+
+		public CDSA(synetec.CNC cnc)
+		{
+			m_CNC = cnc;
+		}
 
 		public void ConvertToDSA(string strFilename, Rs232_AMC AMC, CCentAccel CentAccel, ProgressBar progressBar, StatusBar statusBar)
 		{

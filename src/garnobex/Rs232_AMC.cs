@@ -908,9 +908,10 @@ namespace garnobex
 				statusBar.Show();
 				statusBar.Text = "Connecting to Table. Please Wait...";
 			}
-			// The flash ID is cleared first, so a stale ID from an earlier port cannot appear in
-			// the status text.
+			// The flash ID and the connected flag are cleared first, so a stale answer from an
+			// earlier port cannot appear in the status text.
 			this.uFlashID = 0u;
+			this.PRITATRAParam.flashinfo.bMachineConnected = false;
 			string result = this.CheckMachineConnection(nPort);
 			if (statusBar != null)
 			{

@@ -87,6 +87,7 @@ namespace quadetix
 
     	public void SetPortNumber(int nCommPort, string strAppTitle)
         {
+            m_nPort = nCommPort;
             m_AMC.SetRegistryPortNumber(nCommPort, strAppTitle);
         }
 

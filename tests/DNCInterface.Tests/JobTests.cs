@@ -60,5 +60,57 @@ namespace DNCInterface.Tests
             // A missing file is only reported on the console.
             copy.ReadXML("no-such-personality.xml");
         }
+
+        [Fact]
+        public void PortIsStoredOnlyWhenTheControllerAnswers()
+        {
+            using (new Controller(1))
+            using (new Controller(2, "--mute"))
+            {
+                AXYZDNCInterface dnc = new AXYZDNCInterface();
+                dnc.SetStrPortNumber("1");
+                dnc.SetStrPortNumber("2");
+                Assert.Equal(1, new AXYZDNCInterface().GetPortNumber());
+                Assert.Throws<FormatException>(() => dnc.SetStrPortNumber("x"));
+            }
+        }
+
+        [Fact]
+        public void ConnectReportsTheMachineOrWhyNot()
+        {
+            using (new Controller(1, "--name TESTBED --id BEEF"))
+            using (new Controller(2, "--mute"))
+            {
+                Environment.SetEnvironmentVariable("DNC_COM3", "/no/such/device");
+                AXYZDNCInterface dnc = new AXYZDNCInterface();
+                Assert.Equal("Machine[TESTBED]  ID[BEEF]", dnc.StrConnectMachine("1"));
+                Assert.Equal("", dnc.StrConnectMachine("2"));
+                Assert.Null(dnc.StrConnectMachine("3"));
+            }
+        }
+
+        [Fact]
+        public void ParametersWrittenReadBack()
+        {
+            using (new Controller())
+            {
+                Rs232_AMC amc = new Rs232_AMC();
+                amc.ReadMachineParam(1);
+                Assert.Equal(25.4 * 0x322143 / 65536, amc.dXCalib, 9);
+                amc.MachineName = "ROUTER2";
+                amc.dFeedRate = 150;
+                amc.SetToolDescription("Quarter bit", 3);
+                amc.UpdateOSFlash(1, amc.dUnits);
+
+                Rs232_AMC again = new Rs232_AMC();
+                again.ReadMachineParam(1);
+                Assert.Equal("ROUTER2", again.MachineName);
+                Assert.InRange(again.dFeedRate, 148, 152);
+                Assert.Equal("Quarter bit    ", again.GetToolDescription(3));
+                Assert.Equal(amc.nXCalib, again.nXCalib);
+                Assert.Equal(amc.nZSize, again.nZSize);
+                Assert.Equal(amc.nTravelRate, again.nTravelRate);
+            }
+        }
     }
 }
