@@ -16,7 +16,9 @@ static class Program
   params N                         read the controller's parameters
   setparams N NAME FEED TOOLDESC   change name, feed rate and tool 1's description, write them
   exists|delete|run NAME N         files on the controller
-  mem N                            free memory on the controller";
+  mem N                            free memory on the controller
+  send FILE.nc NAME N              convert an NC file and send it
+  cut FILE.nc NAME N               collect the file's lines and cut them as a self-starting file";
 
     static unsafe int Main(string[] args)
     {
@@ -66,6 +68,17 @@ static class Program
                 if (args[0] == "run") amc.RunAMCFile(args[1]);
                 if (args[0] == "mem") Console.WriteLine("{0} bytes free", amc.GetAMCMemAvailable());
                 amc.Close();
+                break;
+            case "send":
+                dnc.SetPortNumber(Port(3));
+                dnc.SendTheFile(args[1], args[2]);
+                break;
+            case "cut":
+                dnc.InitWriteGCode();
+                foreach (string strLine in File.ReadAllLines(args[1]))
+                    dnc.WriteGCode(strLine);
+                dnc.CutGCode(args[2], Port(3));
+                Console.WriteLine("cut {0}", new string(dnc.GetFilename()));
                 break;
             default:
                 Console.WriteLine(Usage);

@@ -118,6 +118,7 @@ namespace DNCInterface
 
         public void CutGCode(string strAMCFile, int nPort)
         {
+            m_MDIMode.AutoStartCut(strAMCFile, m_MDIMode.m_arGCode, nPort);
         }
         public void SetDNCOn()
         {

@@ -20,6 +20,11 @@ namespace garnobex
 			return this.ReadAMCReply();
 		}
 
+		public string DNCBinCommand(char DNCCommand, char KeyPressed, char RequestCode, int nIndex, byte[] Buffer, short nsByteTotal)
+		{
+			throw new NotImplementedException();
+		}
+
 		private string ReadAMCReply()
 		{
 			StringBuilder reply = new StringBuilder();
@@ -57,24 +62,53 @@ namespace garnobex
 			machineinfo.UpdateMachineParameters();
 		}
 
-		public string DNCBinCommand(char DNCCommand, char KeyPressed, char RequestCode, int nIndex, byte[] Buffer, short nsByteTotal)
-		{
-			throw new NotImplementedException();
-		}
-
 		public string SetDNCOnICut()
 		{
 			throw new NotImplementedException();
 		}
 
+		/// <summary>
+		/// Sends a DSA file on the open port under the controller name of strAMCFile, replacing a
+		/// file of that name; with bAutoRun the controller runs it once it is closed.
+		/// CancelSendDSAFile stops it between pieces, and the file is then not closed.
+		/// </summary>
 		public void SendDSAFile(string strAMCFile, string strDSAFile, string strLogFile, bool bAutoRun, ProgressBar progressBar, StatusBar statusBar)
 		{
-			throw new NotImplementedException();
+			this.m_bCancel = false;
+			string text = File.ReadAllText(strDSAFile);
+			if (!this.IsEnoughAMCMemory(text.Length))
+			{
+				return;
+			}
+			string strName = this.GetAMCFilename(strAMCFile, false);
+			if (this.IsFileExist(strName))
+			{
+				this.DeleteAMCFile(strName);
+			}
+			this.AMCCommand('O', this.GetAMCFilename(strAMCFile, bAutoRun));
+			foreach (string piece in Pieces(text))
+			{
+				if (this.m_bCancel)
+				{
+					return;
+				}
+				this.WriteDNCLog(strLogFile, piece, true);
+				this.AMCCommand('W', piece);
+			}
+			this.AMCCloseFile();
 		}
 
 		public void DownloadAMCOS(int miPort, double dUnitScale, string strPathname, ProgressBar progressBar, StatusBar statusBar)
 		{
 			throw new NotImplementedException();
+		}
+
+		private static System.Collections.Generic.IEnumerable<string> Pieces(string text)
+		{
+			for (int i = 0; i < text.Length; i += 512)
+			{
+				yield return text.Substring(i, Math.Min(512, text.Length - i));
+			}
 		}
 	}
 }

@@ -7,6 +7,8 @@ namespace quadetix
     // Members whose issues are open stand as throws so that the rest builds.
     public partial class MDIMode
     {
+        private string m_strFilename;
+
         public MDIMode()
         {
             string strTemp = Path.GetTempPath();
@@ -16,16 +18,24 @@ namespace quadetix
             m_CentAccel = new galtarex.CCentAccel(typeof(MDIMode).Assembly.GetName().Name);
             m_DNCLogFile = Path.Combine(strTemp, "DNCInterface.log");
             m_DNCFileIn = Path.Combine(strTemp, "DNCInterface.nc");
+            m_strFilename = "";
         }
 
+        /// <summary>
+        /// The controller name of the file last sent or cut.
+        /// </summary>
         public string GetFilename()
         {
-            throw new NotImplementedException();
+            return m_strFilename;
         }
 
+        /// <summary>
+        /// Sends the lines as a file that the controller runs once it is stored.
+        /// </summary>
         public void AutoStartCut(string strAMCFile, StringCollection arGCode, int nPort)
         {
-            throw new NotImplementedException();
+            WriteGCodeFile(arGCode);
+            AMCSendFile(m_DNCFileIn, strAMCFile, nPort, true);
         }
 
         public void AutoStartDNCCut(string strAMCFile, StringCollection arGCode, int nPort)
@@ -41,6 +51,13 @@ namespace quadetix
         public void MDIAbortTransmission()
         {
             throw new NotImplementedException();
+        }
+
+        private void WriteGCodeFile(StringCollection arGCode)
+        {
+            string[] arLines = new string[arGCode.Count];
+            arGCode.CopyTo(arLines, 0);
+            File.WriteAllLines(m_DNCFileIn, arLines);
         }
     }
 }

@@ -202,6 +202,10 @@ namespace quadetix
         }
         public void AMCSendFile(string strFullPath, string strAMCFile, int nPort)
         {
+            AMCSendFile(strFullPath, strAMCFile, nPort, false);
+        }
+        private galtarex.CDSAFile ConvertToDSAFile(string strFullPath)
+        {
             // The shape list is cleared before converting so that shapes from a previous file are
             // not sent again.
             m_DSA.nsMaxDim = 3;
@@ -212,13 +216,22 @@ namespace quadetix
             galtarex.CDSAFile dsaFile = new galtarex.CDSAFile();
 			dsaFile.WriteFile(m_DSA, null,
 										null);
+            return dsaFile;
+        }
+        /// <summary>
+        /// With bAutoRun the controller runs the file once it is stored.
+        /// </summary>
+        public void AMCSendFile(string strFullPath, string strAMCFile, int nPort, bool bAutoRun)
+        {
+            galtarex.CDSAFile dsaFile = ConvertToDSAFile(strFullPath);
             // The port is opened only after the temporary DSA file is written, and closed again
             // once it has been sent.
             m_AMC.OpenAMC(nPort);
             m_AMC.SendDSAFile(strAMCFile, dsaFile.GetTempFilename(), m_DNCLogFile,
-                                             false, null,
+                                             bAutoRun, null,
                                              null);
             m_AMC.Close();
+            m_strFilename = m_AMC.GetAMCFilename(strAMCFile, false);
         }
         /////////////////////////////////////
         //DNCFile

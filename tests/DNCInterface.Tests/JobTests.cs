@@ -112,5 +112,60 @@ namespace DNCInterface.Tests
                 Assert.Equal(amc.nTravelRate, again.nTravelRate);
             }
         }
+
+        [Fact]
+        public void SentFileIsStoredAndRunsAsTheNCFileSays()
+        {
+            using (Controller controller = new Controller())
+            {
+                AXYZDNCInterface dnc = new AXYZDNCInterface();
+                dnc.SetPortNumber(1);
+                dnc.SendTheFile(NCFile(Part), "part1");
+                dnc.SendTheFile(NCFile(Part), "part1");
+
+                Rs232_AMC amc = new Rs232_AMC();
+                amc.OpenAMC(1);
+                Assert.True(amc.IsFileExist("PART1"));
+                Assert.Equal(1000000 - amc.PRITATRAParam.fileinfo.nFileSize / 2, amc.GetAMCMemAvailable());
+                Assert.Equal(1, amc.nBlockNumber);
+                amc.RunAMCFile("PART1");
+                string[] arShapes = Shapes(controller.WaitFor("PART1: "), "PART1: ");
+                Assert.Equal(new[]
+                {
+                    "shape 1 flag 0 tool 1 start (0,0,0) end (0,0,0) vertices 0",
+                    "shape 2 flag 1 tool 1 start (0,0,0) end (0,0,0) vertices 4",
+                    "shape 3 flag 0 tool 1 start (5093,1273,0) end (5093,1273,0) vertices 0",
+                }, arShapes.Take(3));
+                Assert.StartsWith("shape 4 flag 1 tool 1 start (5093,1273,0)", arShapes[3]);
+                Assert.Equal(5, arShapes.Length);
+                amc.DeleteAMCFile("PART1");
+                Assert.False(amc.IsFileExist("PART1"));
+                Assert.Equal(1000000, amc.GetAMCMemAvailable());
+                amc.Close();
+
+                Exception e = Assert.ThrowsAny<Exception>(() => dnc.SendTheFile(NCFile("G1 X0\nG1 Xabc\n"), "BAD"));
+                Assert.StartsWith("Error Found at Line Number 2.\r\nInvalid X Value", e.Message);
+            }
+        }
+
+        [Fact]
+        public void CollectedLinesRunByThemselves()
+        {
+            using (Controller controller = new Controller())
+            {
+                AXYZDNCInterface dnc = new AXYZDNCInterface();
+                dnc.InitWriteGCode();
+                foreach (string strLine in Lines(Part))
+                    dnc.WriteGCode(strLine);
+                dnc.CutGCode("Cut2", 1);
+
+                Assert.Contains("O %CUT2", controller.Lines);
+                Assert.Equal(5, Shapes(controller.WaitFor("CUT2: "), "CUT2: ").Length);
+                unsafe
+                {
+                    Assert.Equal("CUT2", new string(dnc.GetFilename()));
+                }
+            }
+        }
     }
 }
