@@ -18,7 +18,10 @@ static class Program
   exists|delete|run NAME N         files on the controller
   mem N                            free memory on the controller
   send FILE.nc NAME N              convert an NC file and send it
-  cut FILE.nc NAME N               collect the file's lines and cut them as a self-starting file";
+  cut FILE.nc NAME N               collect the file's lines and cut them as a self-starting file
+  dnc FILE.nc NAME N [ABORT_MS]    cut the file's lines in DNC mode, aborting after ABORT_MS
+  dncmode N                        turn DNC on, then off
+  mdi ""G-CODE"" N                   cut one typed block in DNC mode";
 
     static unsafe int Main(string[] args)
     {
@@ -79,6 +82,22 @@ static class Program
                     dnc.WriteGCode(strLine);
                 dnc.CutGCode(args[2], Port(3));
                 Console.WriteLine("cut {0}", new string(dnc.GetFilename()));
+                break;
+            case "dnc":
+                StringCollection arGCode = new StringCollection();
+                arGCode.AddRange(File.ReadAllLines(args[1]));
+                if (args.Length > 4)
+                    new Thread(() => { Thread.Sleep(Port(4)); dnc.AbortTransmission(); }).Start();
+                dnc.AutoStartDNCCut(args[2], arGCode, Port(3));
+                break;
+            case "dncmode":
+                dnc.SetPortNumber(Port(1));
+                dnc.SetDNCOn();
+                dnc.SetDNCOff();
+                break;
+            case "mdi":
+                dnc.SetPortNumber(Port(2));
+                Console.WriteLine("{0} shapes", dnc.DNC_SendCode(args[1]));
                 break;
             default:
                 Console.WriteLine(Usage);

@@ -71,6 +71,7 @@ namespace DNCInterface
         }
         public void SendTheNCCode(string strGCode)
         {
+            m_MDIMode.DNC_SendCode(strGCode);
         }
         public void SendTheFile(string strFullPath, string strAMCFile)
         {

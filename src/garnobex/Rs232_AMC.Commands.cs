@@ -20,9 +20,13 @@ namespace garnobex
 			return this.ReadAMCReply();
 		}
 
+		/// <summary>
+		/// The DNC payload of WriteDNCBinCommand, then the reply as AMCCommand returns it.
+		/// </summary>
 		public string DNCBinCommand(char DNCCommand, char KeyPressed, char RequestCode, int nIndex, byte[] Buffer, short nsByteTotal)
 		{
-			throw new NotImplementedException();
+			this.WriteDNCBinCommand(DNCCommand, KeyPressed, RequestCode, nIndex, Buffer, nsByteTotal);
+			return this.ReadAMCReply();
 		}
 
 		private string ReadAMCReply()
@@ -64,7 +68,8 @@ namespace garnobex
 
 		public string SetDNCOnICut()
 		{
-			throw new NotImplementedException();
+			this.OpenAMC(this.m_nPort);
+			return this.AMCCommand('U');
 		}
 
 		/// <summary>

@@ -167,5 +167,70 @@ namespace DNCInterface.Tests
                 }
             }
         }
+
+        [Fact]
+        public void DNCCutCutsTheSameShapesAsTheFile()
+        {
+            // The circle's radius of 4 inches gives it more than one block of 80 vertices.
+            string strPart = Part.Replace("I25400", "I101600");
+            using (Controller controller = new Controller())
+            {
+                AXYZDNCInterface dnc = new AXYZDNCInterface();
+                dnc.AutoStartCut("FILE", Lines(strPart), 1);
+                dnc.AutoStartDNCCut("DNC", Lines(strPart), 1);
+
+                string[] arLines = controller.WaitFor("u DNC off");
+                string[] arFile = Shapes(arLines, "FILE: "), arDNC = Shapes(arLines, "DNC: ");
+                Assert.True(int.Parse(arDNC[3].Split(' ').Last()) > 80);
+                Assert.Equal(arFile.Select(l => l.Replace("FILE", "DNC")), arDNC);
+            }
+        }
+
+        [Fact]
+        public void AbortEndsALongDNCJobEarly()
+        {
+            string strPart = string.Concat(Enumerable.Range(1, 3000).Select(i => "G0 X" + i * 100 + "\n"));
+            using (Controller controller = new Controller())
+            {
+                AXYZDNCInterface dnc = new AXYZDNCInterface();
+                new Thread(() => { controller.WaitFor("U DNC on"); dnc.AbortTransmission(); }).Start();
+                dnc.AutoStartDNCCut("LONG", Lines(strPart), 1);
+
+                string[] arLines = controller.WaitFor("u DNC off");
+                Assert.Contains("DNC job aborted", arLines);
+                Assert.True(arLines.Count(l => l.StartsWith("shape ")) < 3000);
+            }
+        }
+
+        [Fact]
+        public void TypedBlockIsCutOnThePortLastSet()
+        {
+            using (new Controller(2, "--mute"))
+            using (Controller controller = new Controller(1))
+            {
+                AXYZDNCInterface dnc = new AXYZDNCInterface();
+                dnc.SetPortNumber(1);
+                Assert.Equal(1, dnc.DNC_SendCode("G1 X25400 Y0 F50"));
+                Assert.Contains("shape 1 flag 0 tool 0 start (0,0,0) end (1273,0,0) vertices 1", controller.WaitFor("DNC: "));
+                Exception e = Assert.ThrowsAny<Exception>(() => dnc.DNC_SendCode("G1 Xabc"));
+                Assert.StartsWith("Error Found at Line Number 1.\r\nInvalid X Value", e.Message);
+
+                dnc.SetPortNumber(2);
+                Assert.Equal(0, dnc.DNC_SendCode("G1 X25400 Y0 F50"));
+            }
+        }
+
+        [Fact]
+        public void DNCModeSwitchesOnAndOff()
+        {
+            using (Controller controller = new Controller())
+            {
+                AXYZDNCInterface dnc = new AXYZDNCInterface();
+                dnc.SetPortNumber(1);
+                dnc.SetDNCOn();
+                dnc.SetDNCOff();
+                Assert.Equal(new[] { "U DNC on", "u DNC off" }, controller.WaitFor("u DNC off").Where(l => l.Contains("DNC o")));
+            }
+        }
     }
 }
