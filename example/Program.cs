@@ -21,7 +21,8 @@ static class Program
   cut FILE.nc NAME N               collect the file's lines and cut them as a self-starting file
   dnc FILE.nc NAME N [ABORT_MS]    cut the file's lines in DNC mode, aborting after ABORT_MS
   dncmode N                        turn DNC on, then off
-  mdi ""G-CODE"" N                   cut one typed block in DNC mode";
+  mdi ""G-CODE"" N                   cut one typed block in DNC mode
+  os IMAGE N                       download a controller OS image";
 
     static unsafe int Main(string[] args)
     {
@@ -98,6 +99,9 @@ static class Program
             case "mdi":
                 dnc.SetPortNumber(Port(2));
                 Console.WriteLine("{0} shapes", dnc.DNC_SendCode(args[1]));
+                break;
+            case "os":
+                amc.DownloadAMCOS(Port(2), amc.dUnits, args[1]);
                 break;
             default:
                 Console.WriteLine(Usage);

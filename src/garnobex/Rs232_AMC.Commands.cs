@@ -6,7 +6,6 @@ using quadetix;
 
 namespace garnobex
 {
-	// Members whose issues are open stand as throws so that the rest builds.
 	public partial class Rs232_AMC
 	{
 		/// <summary>
@@ -103,9 +102,23 @@ namespace garnobex
 			this.AMCCloseFile();
 		}
 
+		/// <summary>
+		/// Reads the image, then resets the controller's OS, loads the image and ends the boot;
+		/// the tool info and machine parameters read before the reset are written back after.
+		/// </summary>
 		public void DownloadAMCOS(int miPort, double dUnitScale, string strPathname, ProgressBar progressBar, StatusBar statusBar)
 		{
-			throw new NotImplementedException();
+			byte[] image = File.ReadAllBytes(strPathname);
+			this.OpenAMC(miPort);
+			this.ReadMachineParam();
+			this.AMCResetOS();
+			foreach (string piece in Pieces(new string(Array.ConvertAll(image, b => (char)b))))
+			{
+				this.AMCCommand('L', piece);
+			}
+			this.AMCSendEndOfOSBoot();
+			this.Close();
+			this.UpdateOSFlash(miPort, dUnitScale);
 		}
 
 		private static System.Collections.Generic.IEnumerable<string> Pieces(string text)

@@ -232,5 +232,22 @@ namespace DNCInterface.Tests
                 Assert.Equal(new[] { "U DNC on", "u DNC off" }, controller.WaitFor("u DNC off").Where(l => l.Contains("DNC o")));
             }
         }
+
+        [Fact]
+        public void DownloadedOSIsReportedAndTheParametersSurvive()
+        {
+            string strImage = Path.Combine(Path.GetTempPath(), "DNCInterface.Tests.os");
+            File.WriteAllText(strImage, "9.95\nOS image\n");
+            using (new Controller(1, "--name KEEPME"))
+            {
+                Rs232_AMC amc = new Rs232_AMC();
+                Assert.Throws<FileNotFoundException>(() => amc.DownloadAMCOS(1, amc.dUnits, Path.Combine(Path.GetTempPath(), "no-such-image")));
+                amc.DownloadAMCOS(1, amc.dUnits, strImage);
+
+                Rs232_AMC again = new Rs232_AMC();
+                Assert.Equal("Machine[KEEPME]  ID[1A2B]", again.TryConnectMachine(1, null, null));
+                Assert.Equal("9.95", again.OSVersion);
+            }
+        }
     }
 }
