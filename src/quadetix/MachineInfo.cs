@@ -60,8 +60,6 @@ namespace quadetix
 			unitsandresolution = new UnitsAndResolution();
 			machinename = new MachineName();
 			positionsettings = new PositionSettings();
-			for (int i = 0; i < positionsettings.nMaxPosition; i++)
-				positionsettings.arrayPosition.Add(new Position());
 			travelrate = new TravelRate();
 			dIrqConstant = 8640000;
 			UpdateMachineParameters();
@@ -211,8 +209,9 @@ namespace quadetix
 		public double GetSpeed(int Value,double dCalib)
 		{
 			// Speeds are inversely proportional to the stored count: dIrqConstant divided by
-			// (count times calibration). A count of zero gives infinity.
-			return dIrqConstant/((double)Value*dCalib);
+			// (count times calibration). As in ConvertToUnitsMeasure, only the size of the
+			// calibration counts. A count of zero gives infinity.
+			return dIrqConstant/((double)Value*Math.Abs(dCalib));
 		}
 
 
@@ -242,9 +241,10 @@ namespace quadetix
 
             double dUnits1= 1.0/dUnitScale;
 
-			strMachine=GetStrDWordHex((UInt32)(dXCalib*dUnits1*(256.0*256.0)+0.5));
-			strMachine=strMachine+GetStrDWordHex((UInt32)(dYCalib*dUnits1*(256.0*256.0)+0.5));
-			strMachine=strMachine+GetStrDWordHex((UInt32)(dZCalib*dUnits1*(16384.0)+0.5));
+			// A calibration may be negative, so it is rounded as an int before it is written.
+			strMachine=GetStrDWordHex((UInt32)(int)Math.Floor(dXCalib*dUnits1*(256.0*256.0)+0.5));
+			strMachine=strMachine+GetStrDWordHex((UInt32)(int)Math.Floor(dYCalib*dUnits1*(256.0*256.0)+0.5));
+			strMachine=strMachine+GetStrDWordHex((UInt32)(int)Math.Floor(dZCalib*dUnits1*(16384.0)+0.5));
 
 			///get strXSize
 			strMachine=strMachine+GetStrDWordHex((UInt32)(Math.Abs(dXCalib)*dXSize));

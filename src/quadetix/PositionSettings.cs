@@ -16,6 +16,8 @@ namespace quadetix
 		{
 			arrayPosition=new ArrayList();
 			nMaxPosition=4;
+			for (int i = 0; i < nMaxPosition; i++)
+				arrayPosition.Add(new Position());
 		}
 
         public string Value

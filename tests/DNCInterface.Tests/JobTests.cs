@@ -110,6 +110,14 @@ namespace DNCInterface.Tests
                 Assert.Equal(amc.nXCalib, again.nXCalib);
                 Assert.Equal(amc.nZSize, again.nZSize);
                 Assert.Equal(amc.nTravelRate, again.nTravelRate);
+
+                // A negative calibration reverses the axis; speeds keep their size.
+                again.dXCalib = -again.dXCalib;
+                again.UpdateOSFlash(1, again.dUnits);
+                Rs232_AMC reversed = new Rs232_AMC();
+                reversed.ReadMachineParam(1);
+                Assert.Equal(-amc.nXCalib, reversed.nXCalib);
+                Assert.InRange(reversed.dFeedRate, 148, 152);
             }
         }
 
