@@ -123,7 +123,6 @@ namespace synetec
 			move.m_lfNormalX = m_lfNormalX;
 			move.m_lfNormalY = m_lfNormalY;
 			move.m_lfNormalZ = m_lfNormalZ;
-			move.m_strSubProgram = "";
 			if (bMCode)
 			{
 				CPlotMoveTo3D mcode = new CPlotMoveTo3D(move);

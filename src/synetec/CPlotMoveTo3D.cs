@@ -103,9 +103,7 @@ namespace synetec
 			m_bFirstHole = Move.m_bFirstHole;
 			m_lfDrillRapidZ = Move.m_lfDrillRapidZ;
 			m_lfDrillClearZ = Move.m_lfDrillClearZ;
-			// string.Copy throws on null, so the source move must carry a non-null sub-program
-			// string.
-			m_strSubProgram = string.Copy(Move.m_strSubProgram);
+			m_strSubProgram = Move.m_strSubProgram;
 			m_nRepeats = Move.m_nRepeats;
 			m_nMCodeType = Move.m_nMCodeType;
 			m_byteDeviceAddress = Move.m_byteDeviceAddress;
@@ -259,18 +257,17 @@ namespace synetec
 					pt_cy -= Start.m_lfY;
 					pt_cz -= Start.m_lfZ;
                     reqTol = Math.Sqrt((pt_cz*pt_cz)+(pt_cy*pt_cy)+(pt_cx*pt_cx));
-					// Start and end coincide within tolerance: the centre is taken as the start
-					// and the start is shifted by one radius, giving a half circle.
+					// Start and end coincide within tolerance: the centre is taken one radius
+					// from the start, giving a full circle through it.
 					if(reqTol < MACHINE_TOLERANCE)
-					{	// Special case consecutive points on selected plane, form half circle
-						// Type 2 shifts the opposite way to other types, which reverses the
-						// direction of the half circle.
+					{	// Special case consecutive points on selected plane
+						// Type 2 shifts the opposite way to other types.
 						if(m_nType == 2) reqTol = -1.0;
 						else reqTol = 1.0;
-						portion = Start;
-						if(Math.Abs(m_lfNormalZ) == 1.0) Start.m_lfY += (m_lfRadius * reqTol);
-						else if(Math.Abs(m_lfNormalX) == 1.0) Start.m_lfZ += (m_lfRadius * reqTol);
-						else Start.m_lfX += (m_lfRadius * reqTol);
+						portion = new CPlotLineTo3D(Start);
+						if(Math.Abs(m_lfNormalZ) == 1.0) portion.m_lfY += (m_lfRadius * reqTol);
+						else if(Math.Abs(m_lfNormalX) == 1.0) portion.m_lfZ += (m_lfRadius * reqTol);
+						else portion.m_lfX += (m_lfRadius * reqTol);
 					}
 					else
 					{	// Compute center here
@@ -353,13 +350,13 @@ namespace synetec
 					pt_cz -= End.m_lfZ;
                     reqTol = Math.Sqrt(pt_cz * pt_cz + pt_cy * pt_cy + pt_cx * pt_cx);
 					if(reqTol < MACHINE_TOLERANCE)
-					{	// Special case consecutive points on selected plane, form half circle
+					{	// Special case consecutive points on selected plane
 						if(m_nType == 2) reqTol = -1.0;
 						else reqTol = 1.0;
-						portion = End;
-						if(Math.Abs(m_lfNormalZ) == 1.0) End.m_lfY += (m_lfRadius * reqTol);
-						else if(Math.Abs(m_lfNormalX) == 1.0) End.m_lfZ += (m_lfRadius * reqTol);
-						else End.m_lfX += (m_lfRadius * reqTol);
+						portion = new CPlotLineTo3D(End);
+						if(Math.Abs(m_lfNormalZ) == 1.0) portion.m_lfY += (m_lfRadius * reqTol);
+						else if(Math.Abs(m_lfNormalX) == 1.0) portion.m_lfZ += (m_lfRadius * reqTol);
+						else portion.m_lfX += (m_lfRadius * reqTol);
 					}
 					else
 					{	// Compute center here

@@ -34,6 +34,10 @@ namespace DNCInterface.Tests
             Assert.True(clockwise.arVertices.Count > 10);
             Assert.True(First(clockwise).nY > 0);
             Assert.True(First(counterClockwise).nY < 0);
+            // An R arc back to its start is a full circle of that radius.
+            int nY = 0;
+            int[] arY = Convert("F50\nG2 X0 Y0 R25400\n").Single().arVertices.Cast<CDSAVertex>().Select(v => nY += v.nY).ToArray();
+            Assert.InRange(arY.Max() - arY.Min(), 2544, 2548);
             Assert.Equal(591, First(clockwise).nsFeedRate);
 
             CCentAccel centAccel = new CCentAccel("DNCInterface.Tests");
