@@ -19,7 +19,7 @@ namespace DNCInterface
 
         /// <summary>
         /// Points to an unmanaged ANSI copy from StringToHGlobalAnsi. Each connect allocates a new
-        /// block, which must be released with Marshal.FreeHGlobal.
+        /// block and releases the one before it with Marshal.FreeHGlobal.
         /// </summary>
         public unsafe SByte* m_chFeedback;
         public int m_nPort;
@@ -65,6 +65,7 @@ namespace DNCInterface
             IntPtr chFeedback;
             string strFeedBack;
             strFeedBack = m_MDIMode.TryConnectMachine(m_nPort, null, null);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal((IntPtr)m_chFeedback);
             chFeedback = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(strFeedBack);
             m_chFeedback = (SByte*) chFeedback.ToPointer();
 

@@ -673,16 +673,16 @@ public class CDSAShape
     }
 
     /// <summary>
-    /// Shapes of 32767 vertices or more are split into pieces of 32767 vertices, with the remainder
-    /// in the last piece. A shape with exactly 32767 vertices gives two pieces, the last one empty.
+    /// Shapes of more than 32767 vertices are split into pieces of 32767 vertices, with the
+    /// remainder in the last piece.
     /// </summary>
     public void SplitVertexCountOverMax(ArrayList arShapesTemp)
     {
-          if (arVertices.Count < 32767)
+          if (arVertices.Count <= 32767)
               arShapesTemp.Add(this);
           else
           {
-              int nSize1 = arVertices.Count / 32767 + 1;
+              int nSize1 = (arVertices.Count + 32766) / 32767;
               for (int j = 0; j < nSize1; j++)
               {
                   int nStart = j * 32767;

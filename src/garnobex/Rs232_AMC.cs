@@ -1088,7 +1088,8 @@ namespace garnobex
 			Thread.Sleep(1000);
 		}
 		/// <summary>
-		/// Repeats 'E' with no limit until any non-null reply arrives, then logs its second char.
+		/// Repeats 'E' with no limit until any non-null reply arrives, then logs its second char if
+		/// it has one.
 		/// </summary>
 		public void AMCSendEndOfOSBoot()
 		{
@@ -1098,8 +1099,11 @@ namespace garnobex
 				text = this.AMCCommand('E');
 			}
 			while (text == null);
-			ushort c = (ushort)text[1];
-			Trace.WriteLine(string.Format("E Response{0:g}", (char)c));
+			if (text.Length > 1)
+			{
+				ushort c = (ushort)text[1];
+				Trace.WriteLine(string.Format("E Response{0:g}", (char)c));
+			}
 			Thread.Sleep(100);
 		}
 		/// <summary>

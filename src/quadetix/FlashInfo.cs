@@ -50,7 +50,7 @@ namespace quadetix
 						}
 					}
 
-					if (value.Length > 32)
+					if (value.Length > 37)
 					{
 						// Eight-character hex fields start at 3, 12, 21 and 30.
 						uID = UInt32.Parse(value.Substring(3, 8),

@@ -177,8 +177,14 @@ namespace quadetix
         public void RunAMCFile(string strAMCFile, int nPort)
         {
             m_AMC.OpenAMC(nPort);
-            m_AMC.RunAMCFile(strAMCFile);
-            m_AMC.Close();
+            try
+            {
+                m_AMC.RunAMCFile(strAMCFile);
+            }
+            finally
+            {
+                m_AMC.Close();
+            }
         }
         /// <summary>
         /// The reply must be at least 6 characters long, or indexing throws. Characters 3 to 5 must
@@ -227,10 +233,16 @@ namespace quadetix
             // The port is opened only after the temporary DSA file is written, and closed again
             // once it has been sent.
             m_AMC.OpenAMC(nPort);
-            m_AMC.SendDSAFile(strAMCFile, dsaFile.GetTempFilename(), m_DNCLogFile,
+            try
+            {
+                m_AMC.SendDSAFile(strAMCFile, dsaFile.GetTempFilename(), m_DNCLogFile,
                                              bAutoRun, null,
                                              null);
-            m_AMC.Close();
+            }
+            finally
+            {
+                m_AMC.Close();
+            }
             m_strFilename = m_AMC.GetAMCFilename(strAMCFile, false);
         }
         /////////////////////////////////////

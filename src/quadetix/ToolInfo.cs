@@ -78,9 +78,9 @@ namespace quadetix
                         System.Diagnostics.Trace.WriteLine( string.Format("{0:X8} ",m_nAMCYOffset));
                         System.Diagnostics.Trace.WriteLine( string.Format("{0:X8} ",m_nAMCZOffset));
 
-                        // The list is replaced before the tools are read, so a string that is too
-                        // short throws partway and leaves fewer than 16 tools.
-                        arrayToolInfo=new ArrayList();
+                        // The tools are read into a new list that replaces the old one only once all
+                        // 16 are read, so a string that is too short throws and keeps the old tools.
+                        ArrayList arTools=new ArrayList();
                         Tool tool;
                         for (uint  i=16; i>0; i--)
                         {
@@ -103,8 +103,9 @@ namespace quadetix
                             System.Diagnostics.Trace.WriteLine( string.Format("{0:X8} ",tool.BitDepth));
                             System.Diagnostics.Trace.WriteLine( string.Format("{0} ",tool.Description));
                             
-                            arrayToolInfo.Add(tool);
+                            arTools.Add(tool);
                         }
+                        arrayToolInfo=arTools;
                         System.Diagnostics.Trace.WriteLine("*******************End Load ToolInfo Values From Machine");
 
                     }
@@ -147,9 +148,8 @@ namespace quadetix
 
         public void SetZOffset(double dValue,double dZCalib,double dUnitScale)
         {
-            // Adding 0.5 before the int cast rounds positive values to nearest. Negative values
-            // are still cut toward zero.
-            m_nAMCZOffset=((int)(dValue / dUnitScale * dZCalib * 16384.0 + 0.5));
+            // Rounds to the nearest count, negative values included.
+            m_nAMCZOffset=((int)Math.Floor(dValue / dUnitScale * dZCalib * 16384.0 + 0.5));
         }
         
 
@@ -160,7 +160,7 @@ namespace quadetix
 
         public void SetYOffset(double dValue,double dYCalib,double dUnitScale)
         {
-            m_nAMCYOffset=((int)(dValue / dUnitScale * dYCalib * 65536.0 + 0.5));
+            m_nAMCYOffset=((int)Math.Floor(dValue / dUnitScale * dYCalib * 65536.0 + 0.5));
         }
 
         public int GetBitIndex(int nIndex)

@@ -87,7 +87,9 @@ namespace solnoro
                 {
                     WriteRegistry(ParentKey, SubKey, ValueName, Value);
                 }
-                return Key.GetValue(ValueName).ToString();
+                string strValue = Key.GetValue(ValueName).ToString();
+                Key.Close();
+                return strValue;
             }
             catch (Exception)
             {

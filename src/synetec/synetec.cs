@@ -90,7 +90,7 @@ namespace synetec
                           + (m_lfX - Move.m_lfX) * (m_lfX - Move.m_lfX));
           AngleZ = 0;
           if (dZ != 0)
-            AngleZ = Math.Atan2(dXY,(dZ/2));
+            AngleZ = Math.Atan2(dXY,dZ);
           return AngleZ;
         }
         public string GetStrData()
